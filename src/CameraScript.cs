@@ -1,0 +1,70 @@
+using UnityEngine;
+
+/// <summary>
+/// Places the main camera at the local player's CameraDummy with a small vertical bob.
+/// </summary>
+public class CameraScript : MonoBehaviour
+{
+	private Camera m_CameraTransform;
+	private Transform m_CameraDummyTransform;
+	private PlayerController m_PlayerController;
+	private bool m_PositiveOffsetYQuaternion;
+	private float m_OffsetY = 0.0f;
+	
+	void Start()
+	{
+		// Only the owning peer drives the shared main camera; remote copies disable themselves.
+		if (networkView.isMine)
+		{
+			m_CameraTransform = Camera.main;
+			m_CameraDummyTransform = transform.FindChild("CameraDummy").transform;
+			m_PlayerController = GetComponent<PlayerController>();
+		}
+		else
+		{
+			enabled = false;	
+		}
+	}
+	
+	void Update()
+	{
+		float vert = Input.GetAxis("Vertical");
+		float hor = Input.GetAxis("Horizontal");
+		float actualSpeed = 0.035f;
+		float cameraSpeed = Time.deltaTime * 0.16f;
+		
+		// Moving on the ground gives a wider, faster bob; otherwise it shrinks to a slow drift.
+		if ((vert > 0.01f || vert < -0.01f || hor > 0.01f || hor < -0.01f) && m_PlayerController.isGrounded())
+		{
+			actualSpeed = 0.03f;
+			cameraSpeed = Time.deltaTime * 0.10f;
+		}
+		else
+		{
+			actualSpeed = 0.01f;
+			cameraSpeed = Time.deltaTime * 0.01f;
+		}
+		// Flips direction once the offset passes the current limit, so the offset swings between
+		// about -actualSpeed and +actualSpeed.
+		if (m_OffsetY > actualSpeed)
+		{
+			m_PositiveOffsetYQuaternion = false;
+		}
+		if (m_OffsetY < -actualSpeed)
+		{
+			m_PositiveOffsetYQuaternion = true;
+		}
+		
+		if (m_PositiveOffsetYQuaternion)
+		{
+			m_OffsetY += cameraSpeed;
+		}
+		else
+		{
+			m_OffsetY -= cameraSpeed;
+		}
+
+		m_CameraTransform.transform.position = m_CameraDummyTransform.position + new Vector3(0.0f, m_OffsetY, 0.0f);
+		m_CameraTransform.transform.rotation = m_CameraDummyTransform.rotation;
+	}
+}
