@@ -55,7 +55,9 @@ public class Host
 
 	void Show(Engine copy, string name)
 	{
-		GameObject go = copy.Find(name);
+		string[] path = name.Split('/');
+		GameObject go = copy.Find(path[0]);
+		for (int i = 1; i < path.Length && go != null; i++) go = go.transform.FindChild(path[i])?.gameObject;
 		if (go == null)
 		{
 			Say("host: " + copy.Name + " has no object \"" + name + "\"");

@@ -173,15 +173,15 @@ public static class Scenes
 		Add<PillowGreenFlameScript>(greenFlame);
 		Add<NetworkView>(greenFlame);
 
-		Platform(new Vector3(-6, 0, -10), new Vector3(0, 1.8f, 0), new Vector3(1, 1, 3), new Vector3(0, 3, 0), new Vector3(6, 6, 6));
-		Platform(new Vector3(6, 0, 10), new Vector3(0, 4, 0), new Vector3(3, 0.5f, 3), new Vector3(0, 3.5f, 0), new Vector3(3, 5, 3));
+		Platform("PlatformA", new Vector3(-6, 0, -10), new Vector3(0, 1.8f, 0), new Vector3(1, 1, 3), new Vector3(0, 3, 0), new Vector3(6, 6, 6));
+		Platform("PlatformB", new Vector3(6, 0, 10), new Vector3(0, 4, 0), new Vector3(3, 0.5f, 3), new Vector3(0, 3.5f, 0), new Vector3(3, 5, 3));
 		Add<UniquePlatformNameScript>(Empty("PlatformNames", Vector3.zero));
 		Add<PlatformRotator>(Empty("Rotator", new Vector3(12, 0.5f, 0)));
 	}
 
-	static void Platform(Vector3 position, Vector3 platformAt, Vector3 platformSize, Vector3 volumeAt, Vector3 volumeSize)
+	static void Platform(string name, Vector3 position, Vector3 platformAt, Vector3 platformSize, Vector3 volumeAt, Vector3 volumeSize)
 	{
-		GameObject parent = Empty("PlatformGroup", position);
+		GameObject parent = Empty(name, position);
 		GameObject platform = Box("Platform", platformAt, platformSize, "Platform", parent.transform);
 		Add<Rigidbody>(platform).isKinematic = true;
 		Add<PlatformMovement>(platform);
