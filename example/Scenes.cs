@@ -1,5 +1,6 @@
 // The host's part: the three scenes and the prefabs, built in code as plain boxes, under the names the
 // scripts load. Art and sound are blank placeholders.
+using System;
 using UnityEngine;
 
 public static class Scenes
@@ -36,6 +37,13 @@ public static class Scenes
 
 	static T Add<T>(GameObject go) where T : Component => go.AddComponent<T>();
 
+	static GameObject Part(string name, Vector3 position, Transform parent, params Type[] components)
+	{
+		GameObject go = Empty(name, position, parent);
+		foreach (Type type in components) go.AddComponent(type);
+		return go;
+	}
+
 	static void MainCamera(Vector3 position)
 	{
 		Add<Camera>(Empty("Main Camera", position, null, "MainCamera"));
@@ -65,10 +73,7 @@ public static class Scenes
 		Add<PlayerBaseScript>(root);
 
 		Empty("CameraDummy", new Vector3(0, 0.8f, 0), root.transform);
-		GameObject nameMesh = Empty("NameMesh", new Vector3(0, 1.5f, 0), root.transform);
-		Add<TextMesh>(nameMesh);
-		Add<Renderer>(nameMesh);
-		Add<ShowPlayerNameScript>(nameMesh);
+		Part("NameMesh", new Vector3(0, 1.5f, 0), root.transform, typeof(TextMesh), typeof(Renderer), typeof(ShowPlayerNameScript));
 
 		GameObject weapon = Empty("Weapon", new Vector3(0.4f, 0.4f, 0.6f), root.transform);
 		RayCasterWeapon gun = Add<RayCasterWeapon>(weapon);
@@ -86,15 +91,8 @@ public static class Scenes
 		Add<MeshFilter>(firstPerson);
 		Add<FirstPersonMeshScript>(firstPerson).m_FirstPersonMesh = new Mesh { name = "first person mesh" };
 
-		GameObject mesh = Empty("PlayerMesh", Vector3.zero, root.transform);
-		Add<Renderer>(mesh);
-		Add<PlayerMeshScript>(mesh);
-		Add<NetworkView>(mesh);
-
-		GameObject flame = Empty("Flame", new Vector3(0, -1, 0), root.transform);
-		Add<ParticleSystem>(flame);
-		Add<PlayerFlameScript>(flame);
-		Add<NetworkView>(flame);
+		Part("PlayerMesh", Vector3.zero, root.transform, typeof(Renderer), typeof(PlayerMeshScript), typeof(NetworkView));
+		Part("Flame", new Vector3(0, -1, 0), root.transform, typeof(ParticleSystem), typeof(PlayerFlameScript), typeof(NetworkView));
 		return root.transform;
 	}
 
@@ -156,22 +154,10 @@ public static class Scenes
 		baseVolume.GetComponent<BoxCollider>().isTrigger = true;
 		Add<BaseScript>(baseVolume);
 		Add<NetworkView>(baseVolume);
-		GameObject flameLight = Empty("FlameLight", Vector3.zero, baseVolume.transform);
-		Add<Light>(flameLight);
-		Add<FlameLightScript>(flameLight);
-		Add<NetworkView>(flameLight);
-		GameObject pillow = Empty("Pillow", Vector3.zero, baseVolume.transform);
-		Add<Renderer>(pillow);
-		Add<PillowScript>(pillow);
-		Add<NetworkView>(pillow);
-		GameObject redFlame = Empty("PillowRedFlame", Vector3.zero, baseVolume.transform);
-		Add<ParticleSystem>(redFlame);
-		Add<PillowRedFlameScript>(redFlame);
-		Add<NetworkView>(redFlame);
-		GameObject greenFlame = Empty("PillowGreenFlame", Vector3.zero, baseVolume.transform);
-		Add<ParticleSystem>(greenFlame);
-		Add<PillowGreenFlameScript>(greenFlame);
-		Add<NetworkView>(greenFlame);
+		Part("FlameLight", Vector3.zero, baseVolume.transform, typeof(Light), typeof(FlameLightScript), typeof(NetworkView));
+		Part("Pillow", Vector3.zero, baseVolume.transform, typeof(Renderer), typeof(PillowScript), typeof(NetworkView));
+		Part("PillowRedFlame", Vector3.zero, baseVolume.transform, typeof(ParticleSystem), typeof(PillowRedFlameScript), typeof(NetworkView));
+		Part("PillowGreenFlame", Vector3.zero, baseVolume.transform, typeof(ParticleSystem), typeof(PillowGreenFlameScript), typeof(NetworkView));
 
 		Platform("PlatformA", new Vector3(-6, 0, -10), new Vector3(0, 1.8f, 0), new Vector3(1, 1, 3), new Vector3(0, 3, 0), new Vector3(6, 6, 6));
 		Platform("PlatformB", new Vector3(6, 0, 10), new Vector3(0, 4, 0), new Vector3(3, 0.5f, 3), new Vector3(0, 3.5f, 0), new Vector3(3, 5, 3));

@@ -32,7 +32,8 @@ public class BaseTests : GameTest
 		Join("C", "Carl");
 		Assert.Equal(1, Get<PlayerStatus>("C", "GameManager").m_RedTeamScore);
 		Assert.NotNull(Find("C", "Alice"));
-		Assert.NotNull(Find("C", "Bob"));
+		Do("tick 5");
+		Assert.True(Vector3.Distance(Find("C", "Bob").transform.position, Find("B", "Bob").transform.position) < 0.1f);
 	}
 
 	[Fact]

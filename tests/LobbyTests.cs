@@ -34,7 +34,7 @@ public class LobbyTests : GameTest
 		Assert.Equal("RedTeam", Find("S", "Player").tag);
 
 		Join("B", "Bob", port: 26501);
-		Join("C", "Carl", ip: "10.1.2.3");
+		Join("C", "Carl", ip: "host.invalid");
 		Assert.Equal(NetworkPeerType.Disconnected, PeerType("B"));
 		Assert.Equal(NetworkPeerType.Disconnected, PeerType("C"));
 		Assert.Contains("Button \"Connect\"", Screen("C"));

@@ -61,6 +61,8 @@ public class PlayTests : GameTest
 		Assert.Contains("Box [10 4 150 25] \"Alice --> Bob\"", Screen("B"));
 		Assert.Equal(100, Health("B", "Bob"));
 		Assert.Equal(1, Get<PlayerStatus>("S", "GameManager").m_PlayerList.Find(p => p.m_Name == "Alice").m_Score);
+		Do("tick 300");
+		Assert.DoesNotContain("Alice --> Bob", Screen("A"));
 	}
 
 	[Fact]
