@@ -29,10 +29,7 @@ namespace UnityEngine
 			if (go != null) go.transform.root.gameObject.m_Keep = true;
 		}
 
-		public static Object Instantiate(Object original) => Instantiate(original, Vector3.zero, Quaternion.identity, false);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate(original, position, rotation, true);
-
-		static Object Instantiate(Object original, Vector3 position, Quaternion rotation, bool place)
+		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
 			GameObject source = original is Component c ? c.gameObject : (GameObject)original;
 			var map = new Dictionary<Object, Object>();
@@ -42,11 +39,8 @@ namespace UnityEngine
 			{
 				if (pair.Key is Component from) CopyFields(from, (Component)pair.Value, map);
 			}
-			if (place)
-			{
-				clone.transform.position = position;
-				clone.transform.rotation = rotation;
-			}
+			clone.transform.position = position;
+			clone.transform.rotation = rotation;
 			return map[original];
 		}
 
@@ -100,7 +94,6 @@ namespace UnityEngine
 		internal bool m_Keep;
 		internal int m_NetOwner = -1;
 		public Transform transform { get; }
-		public GameObject gameObject => this;
 
 		public GameObject(string name)
 		{

@@ -6,7 +6,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+	public enum ForceMode { Force, Impulse, VelocityChange }
 
 	public class Collider : Component
 	{
@@ -51,7 +51,7 @@ namespace UnityEngine
 
 	public static class LayerMask
 	{
-		public static int NameToLayer(string name) => name == "Ignore Raycast" ? 2 : name == "Default" ? 0 : -1;
+		public static int NameToLayer(string name) => name == "Ignore Raycast" ? 2 : -1;
 	}
 
 	public class Rigidbody : Component
@@ -66,8 +66,7 @@ namespace UnityEngine
 		public void AddForce(Vector3 force) => AddForce(force, ForceMode.Force);
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
-			m_VelocityChange += mode == ForceMode.Force || mode == ForceMode.Acceleration ? force * Time.deltaTime
-				: force;
+			m_VelocityChange += mode == ForceMode.Force ? force * Time.deltaTime : force;
 		}
 	}
 

@@ -11,15 +11,12 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None, Space, Tab, Escape, Return, LeftAlt, RightAlt, LeftShift, RightShift, LeftControl,
-		F1, F2, UpArrow, DownArrow, LeftArrow, RightArrow, Mouse0, Mouse1, Mouse2,
-		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
+		Space, Tab, Escape, LeftAlt, LeftShift, F1, Mouse0, Mouse1, R
 	}
 
 	public static class Time
 	{
 		public static float deltaTime => 0.02f;
-		public static float time => Engine.Current.m_Time;
 	}
 
 	public static class Input
@@ -66,11 +63,7 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static void Log(object message)
-		{
-			if (Engine.Current != null) Engine.Current.Print(message?.ToString());
-			else Engine.Output(message?.ToString());
-		}
+		public static void Log(object message) => Engine.Current.Print(message?.ToString());
 		public static void DrawLine(Vector3 start, Vector3 end) { }
 	}
 
