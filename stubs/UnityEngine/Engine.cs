@@ -65,7 +65,8 @@ namespace UnityEngine
 
 		void SwapStatics(bool load)
 		{
-			s_Statics ??= AppDomain.CurrentDomain.GetAssemblies().Where(a => a != typeof(Engine).Assembly).SelectMany(a => a.GetTypes())
+			s_Statics ??= AppDomain.CurrentDomain.GetAssemblies()
+				.Where(a => a.GetReferencedAssemblies().Any(r => r.Name == "UnityEngine")).SelectMany(a => a.GetTypes())
 				.Where(t => t.IsSubclassOf(typeof(Object))).SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				.Where(f => !f.IsLiteral && !f.IsInitOnly).Select(f => (f, f.GetValue(null))).ToList();
 			foreach (var (field, initial) in s_Statics)
@@ -178,10 +179,10 @@ namespace UnityEngine
 		}
 
 		// Calls the method of that name, of any visibility; an exception is printed and the frame goes on.
-		internal static bool Call(MonoBehaviour b, string name, params object[] args)
+		internal static void Call(MonoBehaviour b, string name, params object[] args)
 		{
 			MethodInfo m = Method(b.GetType(), name);
-			if (m == null) return false;
+			if (m == null) return;
 			try
 			{
 				m.Invoke(b, m.GetParameters().Length == 0 ? null : args);
@@ -194,7 +195,6 @@ namespace UnityEngine
 			{
 				Current?.Print("Exception in " + b.GetType().Name + "." + name + ": " + ex.Message);
 			}
-			return true;
 		}
 
 		internal void Broadcast(string name, params object[] args)

@@ -251,6 +251,7 @@ namespace UnityEngine
 			else if (net.m_Type == NetworkPeerType.Client)
 			{
 				net.m_Server.m_Net.m_Clients.Remove(e);
+				net.m_Server.m_Net.m_Pinging.Remove(e);
 				NetState.Event(net.m_Server, "OnPlayerDisconnected", player);
 			}
 			else return;
