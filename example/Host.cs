@@ -31,7 +31,10 @@ public class Host
 			if (words[0] == "start" && words.Count == 2) m_Copies[words[1]] = new Engine(words[1]);
 			else if (words[0] == "tick") Engine.TickAll(words.Count > 1 ? int.Parse(words[1]) : 1);
 			else if (!m_Copies.TryGetValue(words[0], out Engine copy) || words.Count < 2) Say("host: can't read \"" + line + "\"");
-			else if (words[1] == "click" && !copy.Click(rest)) Say("host: " + copy.Name + " has no button \"" + rest + "\" on screen");
+			else if (words[1] == "click")
+			{
+				if (!copy.Click(rest)) Say("host: " + copy.Name + " has no button \"" + rest + "\" on screen");
+			}
 			else if (words[1] == "type") copy.Type(words[2], string.Join(" ", words.Skip(3)));
 			else if (words[1] == "hold") copy.Hold(Enum.Parse<KeyCode>(words[2], true));
 			else if (words[1] == "release") copy.Release(Enum.Parse<KeyCode>(words[2], true));
@@ -39,7 +42,7 @@ public class Host
 			else if (words[1] == "mouse") copy.SetMouse(float.Parse(words[2], CultureInfo.InvariantCulture), float.Parse(words[3], CultureInfo.InvariantCulture));
 			else if (words[1] == "screen") Screen(copy);
 			else if (words[1] == "show") Show(copy, rest);
-			else if (words[1] != "click") Say("host: can't read \"" + line + "\"");
+			else Say("host: can't read \"" + line + "\"");
 		}
 		catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is ArgumentOutOfRangeException)
 		{

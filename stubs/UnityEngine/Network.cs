@@ -51,6 +51,7 @@ namespace UnityEngine
 		internal readonly HashSet<Engine> m_Pinging = new HashSet<Engine>();
 
 		internal void Post(Action act) => m_Inbox.Enqueue(act);
+		internal bool Connected => m_Type == NetworkPeerType.Server || m_Type == NetworkPeerType.Client;
 
 		internal static void Event(Engine target, string name, params object[] args)
 		{
@@ -66,7 +67,7 @@ namespace UnityEngine
 			: m_Type == NetworkPeerType.Client ? new[] { m_Server }.Concat(m_Server.m_Net.m_Clients.Where(c => c != self)).ToList()
 			: new List<Engine>();
 
-		Engine ServerOf(Engine self) => m_Type == NetworkPeerType.Server ? self : m_Type == NetworkPeerType.Client ? m_Server : null;
+		internal Engine ServerOf(Engine self) => m_Type == NetworkPeerType.Server ? self : m_Type == NetworkPeerType.Client ? m_Server : null;
 
 		// Start of a copy's frame: the link completes, pings go out, and the waiting messages are delivered.
 		internal void Deliver(Engine self)
@@ -121,25 +122,17 @@ namespace UnityEngine
 
 		internal static IEnumerable<GameObject> Tree(GameObject go) => new[] { go }.Concat(go.transform.m_Children.SelectMany(c => Tree(c.gameObject)));
 
-		static void CallOn(GameObject go, string name, object[] args)
-		{
-			foreach (MonoBehaviour b in go.m_Components.OfType<MonoBehaviour>().ToList())
-			{
-				if (Engine.Method(b.GetType(), name) != null) Engine.Call(b, name, args);
-			}
-		}
-
 		internal static void Send(NetworkView view, string name, object[] args, RPCMode? mode, NetworkPlayer? target)
 		{
 			Engine self = view.m_GameObject.m_Engine;
 			NetState net = self.m_Net;
-			if ((net.m_Type != NetworkPeerType.Server && net.m_Type != NetworkPeerType.Client) || net.m_Disabled.Contains(view.group)) return;
+			if (!net.Connected || net.m_Disabled.Contains(view.group)) return;
 			int id = view.viewID;
 			Action act = () =>
 			{
 				List<NetworkView> views = Engine.Current.LiveObjects().SelectMany(o => o.m_Components).OfType<NetworkView>().Where(v => v.viewID == id).ToList();
 				if (views.Count == 0) Engine.Current.Print("warning: RPC " + name + " for view " + id + ", which this copy doesn't have");
-				foreach (NetworkView v in views) CallOn(v.gameObject, name, args);
+				foreach (NetworkView v in views) v.gameObject.SendMessage(name, args);
 			};
 			List<Engine> to;
 			bool here;
@@ -160,7 +153,7 @@ namespace UnityEngine
 			}
 			if (mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered) net.ServerOf(self).m_Net.m_Buffer.Add((net.m_Id, act));
 			foreach (Engine peer in to) peer.m_Net.Post(act);
-			if (here) CallOn(view.gameObject, name, args);
+			if (here) view.gameObject.SendMessage(name, args);
 		}
 
 		internal static Object Spawn(Object prefab, Vector3 position, Quaternion rotation, int group, int owner, List<int> ids)
@@ -271,11 +264,11 @@ namespace UnityEngine
 			int owner = net.m_Id;
 			var ids = new List<int>();
 			Object clone = NetState.Spawn(prefab, position, rotation, group, owner, ids);
-			if ((net.m_Type == NetworkPeerType.Server || net.m_Type == NetworkPeerType.Client) && !net.m_Disabled.Contains(group))
+			if (net.Connected && !net.m_Disabled.Contains(group))
 			{
 				Action act = () => NetState.Spawn(prefab, position, rotation, group, owner, ids);
 				foreach (Engine peer in net.Peers(Engine.Current)) peer.m_Net.Post(act);
-				(net.m_Type == NetworkPeerType.Server ? Engine.Current : net.m_Server).m_Net.m_Buffer.Add((owner, act));
+				net.ServerOf(Engine.Current).m_Net.m_Buffer.Add((owner, act));
 			}
 			return clone;
 		}
