@@ -136,7 +136,6 @@ public static class Scenes
 		spawner.m_GreenTeamPlayer = s_GreenPlayer;
 		spawner.m_RedSpawnPoint = Empty("RedSpawnPoint", new Vector3(0, 1, -10)).transform;
 		spawner.m_GreenSpawnPoint = Empty("GreenSpawnPoint", new Vector3(0, 1, 10)).transform;
-		spawner.m_GreenSpawnPoint.rotation = Quaternion.AngleAxis(180, Vector3.up);
 
 		Add<GameStatus>(Empty("GameStatus", Vector3.zero));
 		GameObject sound = Empty("SoundManager", Vector3.zero);

@@ -16,16 +16,16 @@ public class BaseTests : GameTest
 		Assert.True(Get<Renderer>("B", "Pillow").material.color.r > 0);
 		Assert.True(Get<ParticleSystem>("B", "PillowRedFlame").startLifetime > 0);
 
-		Walk("B", "Vertical", 1, 80);
+		Walk("B", "Vertical", -1, 80);
 		float frozen = Timer();
 		Do("tick 50");
 		Assert.Equal(frozen, Timer());
-		Walk("B", "Vertical", -1, 80);
+		Walk("B", "Vertical", 1, 80);
 		Do("tick 1900");
 		Assert.Contains("\"RedTeam: 1\"", Screen("B"));
 		Assert.Equal(new Vector3(0, 1, -10), Find("A", "Alice").transform.position);
 
-		Walk("B", "Vertical", 1, 80);
+		Walk("B", "Vertical", -1, 80);
 		Do("tick 20");
 		Assert.True(Timer() < 0);
 

@@ -41,6 +41,10 @@ public class PlayTests : GameTest
 		Assert.True(Vector3.Distance(At("A", "Alice"), At("B", "Alice")) < 0.05f);
 		Assert.True(Vector3.Distance(At("A", "Alice"), At("S", "Alice")) < 0.05f);
 		Assert.Equal(1, Find("B", "Alice").transform.forward.x, 2);
+
+		Walk("B", "Vertical", 1, 25);
+		Assert.Equal(13, At("B", "Bob").z, 1);
+		Assert.Equal(1, Copy("B").Run(() => Camera.main.transform.forward.z), 2);
 	}
 
 	[Fact]
@@ -110,7 +114,7 @@ public class PlayTests : GameTest
 		Assert.Contains("\"Deaths: 1\"", Screen("A"));
 		Assert.Equal(new Vector3(0, 1, -10), At("A", "Alice"));
 
-		Walk("B", "Horizontal", -1, 50);
+		Walk("B", "Horizontal", 1, 50);
 		Walk("B", "\"Mouse Y\"", 1, 15);
 		Press("B", "Mouse1");
 		Do("tick 60");
@@ -139,6 +143,7 @@ public class PlayTests : GameTest
 		Assert.Equal("Bob", tag.GetComponent<TextMesh>().text);
 		Assert.True(tag.renderer.enabled);
 		Assert.Equal(Color.blue, tag.renderer.material.color);
+		Walk("B", "\"Mouse X\"", 1, 30);
 		Assert.Equal(Color.red, Find("B", "Alice").transform.FindChild("NameMesh").renderer.material.color);
 
 		Walk("A", "\"Mouse X\"", -1, 15);
