@@ -99,9 +99,9 @@ namespace UnityEngine
 		public void Run(Action action) => Run(() => { action(); return 0; });
 
 		internal List<GameObject> LiveObjects() => m_Objects.Where(o => !o.m_Destroyed).ToList();
+		internal List<T> Components<T>() => LiveObjects().SelectMany(o => o.m_Components).OfType<T>().ToList();
 
-		IEnumerable<MonoBehaviour> Behaviours(bool started) => LiveObjects().SelectMany(o => o.m_Components).OfType<MonoBehaviour>()
-			.ToList().Where(b => b && b.enabled && b.m_Started == started);
+		IEnumerable<MonoBehaviour> Behaviours(bool started) => Components<MonoBehaviour>().Where(b => b && b.enabled && b.m_Started == started);
 
 		public static void TickAll(int frames)
 		{

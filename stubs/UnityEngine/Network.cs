@@ -52,6 +52,7 @@ namespace UnityEngine
 
 		internal void Post(Action act) => m_Inbox.Enqueue(act);
 		internal bool Connected => m_Type == NetworkPeerType.Server || m_Type == NetworkPeerType.Client;
+		internal bool Sends(int group) => Connected && !m_Disabled.Contains(group);
 
 		internal static void Event(Engine target, string name, params object[] args)
 		{
@@ -126,11 +127,11 @@ namespace UnityEngine
 		{
 			Engine self = view.m_GameObject.m_Engine;
 			NetState net = self.m_Net;
-			if (!net.Connected || net.m_Disabled.Contains(view.group)) return;
+			if (!net.Sends(view.group)) return;
 			int id = view.viewID;
 			Action act = () =>
 			{
-				List<NetworkView> views = Engine.Current.LiveObjects().SelectMany(o => o.m_Components).OfType<NetworkView>().Where(v => v.viewID == id).ToList();
+				List<NetworkView> views = Engine.Current.Components<NetworkView>().FindAll(v => v.viewID == id);
 				if (views.Count == 0) Engine.Current.Print("warning: RPC " + name + " for view " + id + ", which this copy doesn't have");
 				foreach (NetworkView v in views) v.gameObject.SendMessage(name, args);
 			};
@@ -264,7 +265,7 @@ namespace UnityEngine
 			int owner = net.m_Id;
 			var ids = new List<int>();
 			Object clone = NetState.Spawn(prefab, position, rotation, group, owner, ids);
-			if (net.Connected && !net.m_Disabled.Contains(group))
+			if (net.Sends(group))
 			{
 				Action act = () => NetState.Spawn(prefab, position, rotation, group, owner, ids);
 				foreach (Engine peer in net.Peers(Engine.Current)) peer.m_Net.Post(act);
@@ -275,8 +276,7 @@ namespace UnityEngine
 
 		public static void RemoveRPCs(NetworkPlayer player)
 		{
-			Engine server = Net.m_Type == NetworkPeerType.Server ? Engine.Current : Net.m_Server;
-			server?.m_Net.m_Buffer.RemoveAll(b => b.sender == player.m_Index);
+			Net.ServerOf(Engine.Current)?.m_Net.m_Buffer.RemoveAll(b => b.sender == player.m_Index);
 		}
 
 		public static void DestroyPlayerObjects(NetworkPlayer player)

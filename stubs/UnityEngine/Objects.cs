@@ -72,9 +72,8 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			var objects = Engine.Current.LiveObjects();
-			if (type == typeof(GameObject)) return objects.ToArray();
-			return objects.SelectMany(o => o.m_Components).Where(type.IsInstanceOfType).ToArray();
+			if (type == typeof(GameObject)) return Engine.Current.LiveObjects().ToArray();
+			return Engine.Current.Components<Component>().Where(type.IsInstanceOfType).ToArray();
 		}
 
 		public override string ToString() => name;

@@ -72,8 +72,6 @@ namespace UnityEngine
 
 	public static class Physics
 	{
-		static IEnumerable<Collider> Colliders(Engine e) => e.LiveObjects().SelectMany(o => o.m_Components).OfType<Collider>().ToList();
-
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hit) => Raycast(origin, direction, out hit, float.PositiveInfinity);
 		public static bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) => Raycast(ray.origin, ray.direction, out hit, maxDistance);
 
@@ -82,7 +80,7 @@ namespace UnityEngine
 		{
 			hit = new RaycastHit { distance = float.PositiveInfinity };
 			Vector3 d = direction.normalized;
-			foreach (Collider c in Colliders(Engine.Current))
+			foreach (Collider c in Engine.Current.Components<Collider>())
 			{
 				if (c.isTrigger || c.gameObject.layer == 2) continue;
 				Bounds b = c.bounds;
@@ -111,8 +109,8 @@ namespace UnityEngine
 
 		internal static void Step(Engine e)
 		{
-			List<Collider> colliders = Colliders(e).ToList();
-			foreach (Rigidbody rb in e.LiveObjects().SelectMany(o => o.m_Components).OfType<Rigidbody>().ToList())
+			List<Collider> colliders = e.Components<Collider>();
+			foreach (Rigidbody rb in e.Components<Rigidbody>())
 			{
 				if (rb.m_MoveTo.HasValue) rb.position = rb.m_MoveTo.Value;
 				else if (!rb.isKinematic)
