@@ -20,8 +20,10 @@ public class CombatLog : MonoBehaviour
 
         if (m_CombatLog.Count > 0)
         {
-            // Every 6 seconds while entries exist, the oldest one is dropped.
-            m_PastedTime = m_PastedTime + Time.deltaTime;
+            // Every 6 seconds while entries exist, the oldest one is dropped; the time counts once a
+            // frame, in its repaint pass.
+            if (Event.current.type == EventType.Repaint)
+                m_PastedTime = m_PastedTime + Time.deltaTime;
             if (m_PastedTime > 6.0f)
             {
                 m_PastedTime = 0;

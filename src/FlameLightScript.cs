@@ -7,6 +7,7 @@ public class FlameLightScript : MonoBehaviour
 {
 	private BaseScript m_BaseScript;
 	private Light m_Light; 
+	private float m_LastColorFaktor;
 	
 	void Start ()
 	{
@@ -21,8 +22,9 @@ public class FlameLightScript : MonoBehaviour
 			// Ranges from -1 to +1: at 20 of 40 seconds the factor is 0.5.
 			float colorFaktor = m_BaseScript.getTimeOnBase() / m_BaseScript.getTimeToStay();
 			// Resends only after a change above 0.02, limiting buffered RPC traffic.
-			if (Mathf.Abs(Mathf.Abs(colorFaktor) - Mathf.Abs(m_Light.color.r)) > 0.02)
+			if (Mathf.Abs(Mathf.Abs(colorFaktor) - Mathf.Abs(m_LastColorFaktor)) > 0.02)
 			{
+				m_LastColorFaktor = colorFaktor;
 				if (colorFaktor > 0.01f)
 				{
 					colorFaktor += 0.25f;
@@ -43,6 +45,6 @@ public class FlameLightScript : MonoBehaviour
 	void updateLightColor(Vector3 newColor)
 	{
 		light.color = new Color(newColor.x, newColor.y, newColor.z);
-		light.intensity = Mathf.Abs((newColor.x * 2) + 0.5f);
+		light.intensity = Mathf.Abs(newColor.x + 0.5f);
 	}
 }

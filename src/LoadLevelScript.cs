@@ -117,8 +117,13 @@ public class LoadLevelScript : MonoBehaviour
 		m_PlayerStatus.m_GreenTeamScore = 0;
 		m_PlayerStatus.m_RedTeamScore = 0;
 		m_Restart = false;
-		// AllBuffered runs it locally too and replays it to peers that join later.
-		networkView.RPC("LoadLevel", RPCMode.AllBuffered, disconnectedLevel, levelPrefix);
+		// Only the server sends it. AllBuffered runs it locally too and replays it to peers that join
+		// later; the earlier rounds' loads are dropped first, so a late joiner loads once.
+		if (Network.peerType == NetworkPeerType.Server)
+		{
+			Network.RemoveRPCsInGroup(1);
+			networkView.RPC("LoadLevel", RPCMode.AllBuffered, disconnectedLevel, levelPrefix);
+		}
 	}
 	
 	[RPC]
@@ -170,5 +175,7 @@ public class LoadLevelScript : MonoBehaviour
             	go.GetComponent<PlayerStatus>().m_Restart = true;
             }
         }
+        // The reloaded scene brought its own level loader, so this kept one goes.
+        Destroy(gameObject);
 	}
 }

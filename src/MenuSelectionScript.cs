@@ -246,9 +246,9 @@ public class MenuSelectionScript : MonoBehaviour
 		}
 
 			tmpGo = GameObject.Find("Poise");
-			// Adds a sine offset every frame instead of setting an absolute position, so Poise
-			// drifts in z by the running sum of -sin(t)/4; the drift rate depends on frame rate.
-			Vector3 floating = new Vector3(0f,0f,-Mathf.Sin(currentTime)/4);		
+			// Adds the frame's share of a -sin(t)/4 velocity, so Poise bobs between its start and
+			// half a unit toward -z, at any frame rate.
+			Vector3 floating = new Vector3(0f,0f,-Mathf.Sin(currentTime)/4 * Time.deltaTime);		
 			Vector3 final = tmpGo.transform.position + floating;
 			tmpGo.transform.position = final;
 

@@ -107,8 +107,8 @@ public class PlayerStatus : MonoBehaviour
 		PlayerInfo playerInfo = ScriptableObject.CreateInstance<PlayerInfo>();
 		
 		playerInfo.m_NetworkID = networkID;
-		playerInfo.m_Score = m_PlayerScore;
-		playerInfo.m_Deaths = m_PlayerDeaths;
+		playerInfo.m_Score = 0;
+		playerInfo.m_Deaths = 0;
 		
 		m_PlayerList.Add( playerInfo );
 	}
@@ -121,6 +121,7 @@ public class PlayerStatus : MonoBehaviour
 			if ( m_PlayerList[i].m_NetworkID == networkID )
 			{
 				m_PlayerList.RemoveAt( i );
+				i--;
 			}
 		}
 	}

@@ -62,7 +62,7 @@ public class RayCasterWeapon : MonoBehaviour
 		{
 			m_WeaponDummyTransform.rotation = m_CameraTransform.rotation;
 
-			networkView.RPC( "updateWeaponRotation", RPCMode.OthersBuffered, m_CameraTransform.rotation );
+			networkView.RPC( "updateWeaponRotation", RPCMode.Others, m_CameraTransform.rotation );
 		}
 
 		m_Position = m_WeaponDummyTransform.position;
@@ -104,18 +104,18 @@ public class RayCasterWeapon : MonoBehaviour
 		{
 			AudioSource.PlayClipAtPoint( m_EnemyAudioClip, m_FlashDummyRTransform.position );
 
-			networkView.RPC( "instantiateFlashRightParticle", RPCMode.AllBuffered, m_FlashDummyRTransform.position );
+			networkView.RPC( "instantiateFlashRightParticle", RPCMode.All, m_FlashDummyRTransform.position );
 		}
 		else
 		{
 			AudioSource.PlayClipAtPoint( m_PlatformAudioClip, m_FlashDummyLTransform.position );
 
-			networkView.RPC( "instantiateFlashLeftParticle", RPCMode.AllBuffered, m_FlashDummyLTransform.position );
+			networkView.RPC( "instantiateFlashLeftParticle", RPCMode.All, m_FlashDummyLTransform.position );
 		}
 
 		RaycastHit hit;
 		
-		if ( Physics.Raycast( m_Position, m_Direction * m_Range, out hit ) )
+		if ( Physics.Raycast( m_Position, m_Direction * m_Range, out hit, m_Range ) )
 		{
 			AudioSource.PlayClipAtPoint( m_ImpactClip, hit.point );
 		
@@ -149,7 +149,7 @@ public class RayCasterWeapon : MonoBehaviour
 						);
 					}
 
-					networkView.RPC( "instantiateImpactParticle", RPCMode.AllBuffered, hit.point);
+					networkView.RPC( "instantiateImpactParticle", RPCMode.All, hit.point);
 				}
 				else
 				{

@@ -67,7 +67,7 @@ public class UpdatePlayerMovement : MonoBehaviour
         // Only a client sends; on the server the owner sends only the initial setOrientation.
         if (Network.peerType == NetworkPeerType.Client)
         {
-            networkView.RPC("updateMovement", RPCMode.OthersBuffered, m_PlayerTransform.position, m_PlayerTransform.rotation, m_Rigidbody.velocity);
+            networkView.RPC("updateMovement", RPCMode.Others, m_PlayerTransform.position, m_PlayerTransform.rotation, m_Rigidbody.velocity);
         }
         yield return new WaitForSeconds(m_UpdateRate);
         m_Update = true;

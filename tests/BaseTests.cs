@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -12,6 +13,9 @@ public class BaseTests : GameTest
 		Walk("A", "Vertical", 1, 80);
 		Do("tick 100");
 		Assert.True(Timer() > 1);
+		int buffered = Buffered();
+		Do("tick 100");
+		Assert.True(Buffered() - buffered < 15);
 		Assert.True(Get<Light>("B", "FlameLight").color.r > 0);
 		Assert.True(Get<Renderer>("B", "Pillow").material.color.r > 0);
 		Assert.True(Get<ParticleSystem>("B", "PillowRedFlame").startLifetime > 0);
@@ -45,21 +49,24 @@ public class BaseTests : GameTest
 		Do("A release Tab", "tick 1");
 		Assert.DoesNotContain("Winner", Screen("A"));
 
-		Press("B", "F1");
-		Do("B click Join Red Team", "tick 5");
-		for (int point = 0; point < 3; point++)
+		for (int round = 1; round <= 2; round++)
 		{
-			Do("A axis Vertical 1", "B axis Vertical 1", "tick 80", "A axis Vertical 0", "B axis Vertical 0", "tick 1000");
-		}
-		Assert.Contains("\"Winner: RedTeam!\n\"", Screen("A"));
-		Assert.Contains("\"Red Team: 3\"", Screen("B"));
+			Press("B", "F1");
+			Do("B click Join Red Team", "tick 5");
+			for (int point = 0; point < 3; point++)
+			{
+				Do("A axis Vertical 1", "B axis Vertical 1", "tick 80", "A axis Vertical 0", "B axis Vertical 0", "tick 1000");
+			}
+			Assert.Contains("\"Winner: RedTeam!\n\"", Screen("A"));
+			Assert.Contains("\"Red Team: 3\"", Screen("B"));
 
-		Do("tick 260");
-		foreach (string copy in new[] { "S", "A", "B" })
-		{
-			Assert.Contains("Loading level PoiseLocal with prefix 0", Copy(copy).Lines);
-			Assert.Equal(0, Get<PlayerStatus>(copy, "GameManager").m_RedTeamScore);
-			Assert.DoesNotContain("Winner", Screen(copy));
+			Do("tick 260");
+			foreach (string copy in new[] { "S", "A", "B" })
+			{
+				Assert.Equal(round, Copy(copy).Lines.Count(l => l == "Loading level PoiseLocal with prefix 0"));
+				Assert.Equal(0, Get<PlayerStatus>(copy, "GameManager").m_RedTeamScore);
+				Assert.DoesNotContain("Winner", Screen(copy));
+			}
 		}
 		Assert.NotNull(Find("A", "Alice"));
 		Assert.NotNull(Find("S", "Bob"));

@@ -27,6 +27,8 @@ public abstract class GameTest
 	protected GameObject Find(string copy, string name) => Copy(copy).Find(name);
 	protected T Get<T>(string copy, string name) where T : Component => Find(copy, name).GetComponent<T>();
 	protected int Count(string line) => Out.Count(l => l == line);
+	// The calls the server keeps for clients that join later.
+	protected int Buffered() => Copy("S").m_Net.m_Buffer.Count;
 
 	protected void Click(string copy, float x, float y, int frames = 1) =>
 		Do($"{copy} mouse {x} {y}", $"{copy} hold Mouse0", $"tick {frames}", $"{copy} release Mouse0", "tick 1");

@@ -26,6 +26,7 @@ public class PlayTests : GameTest
 	public void WalkingRunningJumpingAndLookingReachEveryCopy()
 	{
 		Game();
+		int buffered = Buffered();
 		Walk("A", "Vertical", 1, 25);
 		Assert.Equal(-7, At("A", "Alice").z, 1);
 		Do("A hold LeftAlt");
@@ -36,11 +37,13 @@ public class PlayTests : GameTest
 		Do("tick 6");
 		Assert.True(At("A", "Alice").y > 2);
 		Walk("A", "\"Mouse X\"", 1, 15);
+		Walk("A", "\"Mouse Y\"", 1, 5);
 		Do("tick 150");
 		Assert.Equal(1, At("A", "Alice").y, 2);
 		Assert.True(Vector3.Distance(At("A", "Alice"), At("B", "Alice")) < 0.05f);
 		Assert.True(Vector3.Distance(At("A", "Alice"), At("S", "Alice")) < 0.05f);
 		Assert.Equal(1, Find("B", "Alice").transform.forward.x, 2);
+		Assert.Equal(buffered, Buffered());
 
 		Walk("B", "Vertical", 1, 25);
 		Assert.Equal(13, At("B", "Bob").z, 1);
@@ -67,6 +70,10 @@ public class PlayTests : GameTest
 		Assert.Equal(1, Get<PlayerStatus>("S", "GameManager").m_PlayerList.Find(p => p.m_Name == "Alice").m_Score);
 		Do("tick 300");
 		Assert.DoesNotContain("Alice --> Bob", Screen("A"));
+
+		Join("C", "Carl");
+		Assert.Equal(0, Get<PlayerStatus>("A", "GameManager").m_PlayerList.Find(p => p.m_Name == "Carl").m_Score);
+		Assert.Equal(0, Get<PlayerStatus>("B", "GameManager").m_PlayerList.Find(p => p.m_Name == "Carl").m_Deaths);
 	}
 
 	[Fact]

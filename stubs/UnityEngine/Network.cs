@@ -42,7 +42,7 @@ namespace UnityEngine
 		internal int m_Id, m_Max, m_Port, m_NextId, m_NextView;
 		internal Engine m_Server;
 		internal readonly List<Engine> m_Clients = new List<Engine>();
-		internal readonly List<(int sender, Action act)> m_Buffer = new List<(int, Action)>();
+		internal readonly List<(int sender, int group, Action act)> m_Buffer = new List<(int, int, Action)>();
 		internal readonly Queue<Action> m_Inbox = new Queue<Action>();
 		internal readonly HashSet<int> m_Disabled = new HashSet<int>();
 		internal bool m_QueueRunning = true;
@@ -152,7 +152,7 @@ namespace UnityEngine
 				here = mode == RPCMode.All || mode == RPCMode.AllBuffered;
 				to = net.Peers(self);
 			}
-			if (mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered) net.ServerOf(self).m_Net.m_Buffer.Add((net.m_Id, act));
+			if (mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered) net.ServerOf(self).m_Net.m_Buffer.Add((net.m_Id, view.group, act));
 			foreach (Engine peer in to) peer.m_Net.Post(act);
 			if (here) view.gameObject.SendMessage(name, args);
 		}
@@ -269,7 +269,7 @@ namespace UnityEngine
 			{
 				Action act = () => NetState.Spawn(prefab, position, rotation, group, owner, ids);
 				foreach (Engine peer in net.Peers(Engine.Current)) peer.m_Net.Post(act);
-				net.ServerOf(Engine.Current).m_Net.m_Buffer.Add((owner, act));
+				net.ServerOf(Engine.Current).m_Net.m_Buffer.Add((owner, group, act));
 			}
 			return clone;
 		}
@@ -277,6 +277,11 @@ namespace UnityEngine
 		public static void RemoveRPCs(NetworkPlayer player)
 		{
 			Net.ServerOf(Engine.Current)?.m_Net.m_Buffer.RemoveAll(b => b.sender == player.m_Index);
+		}
+
+		public static void RemoveRPCsInGroup(int group)
+		{
+			Net.ServerOf(Engine.Current)?.m_Net.m_Buffer.RemoveAll(b => b.group == group);
 		}
 
 		public static void DestroyPlayerObjects(NetworkPlayer player)

@@ -84,6 +84,14 @@ namespace UnityEngine
 		internal float m_Height;
 	}
 
+	// One OnGUI pass a frame here, so the current event is always that frame's repaint.
+	public enum EventType { Repaint }
+	public sealed class Event
+	{
+		public static Event current { get; } = new Event();
+		public EventType type => EventType.Repaint;
+	}
+
 	public static class GUI
 	{
 		public delegate void WindowFunction(int id);
