@@ -23,7 +23,7 @@ public class PlayerController : MonoBehaviour
 	private Quaternion m_DefaultPlayerRotation;			// Default rotation of the player transform
 	private bool m_Grounded = false;						// Checks if player is walking on ground
 
-	private bool m_Upded = false;
+	private bool m_Crushed = false;
 
 
 	private Quaternion m_DefaultCameraRotation;			// Default rotaion of the camera dummy object
@@ -59,7 +59,7 @@ public class PlayerController : MonoBehaviour
 		m_PlayerStateManager.Update();
 		
 		m_Grounded = false;		// Set the boolean m_Grounded to false when the player is in the air
-		m_Upded = false;
+		m_Crushed = false;
 
 
 		Vector3 down = Vector3.down;		// Bottom vector used to check for ground below
@@ -79,7 +79,7 @@ public class PlayerController : MonoBehaviour
 		
 		if ( Physics.Raycast( m_PlayerTransform.position, up, out hit, ( m_PlayerTransform.localScale.y * (1.1f) ) ) )
 		{
-			m_Upded = true;	
+			m_Crushed = true;	
 		}
 
 
@@ -109,14 +109,14 @@ public class PlayerController : MonoBehaviour
 		return m_Grounded;
 	}
 
-	public bool isUpded()
+	public bool isCrushed()
 	{
-		return m_Upded;
+		return m_Crushed;
 	}
 
-	public void setUpded( bool upded )
+	public void setCrushed( bool crushed )
 	{
-		m_Upded = upded;
+		m_Crushed = crushed;
 	}
 
 	// Updates the camera angle based on mouse movement

@@ -69,12 +69,12 @@ public class PlayerHealthScript : MonoBehaviour
 				m_DestroyAndRespawn = false;
 			}
 
-			if ( m_Kill || m_PlayerController.isUpded() )
+			if ( m_Kill || m_PlayerController.isCrushed() )
 			{
 				m_PlayerStatus.updateDeaths( 1 );
 				destroyAndRespawn();
 				m_Kill = false;
-				m_PlayerController.setUpded( false );
+				m_PlayerController.setCrushed( false );
 			}
 		}
 	}
