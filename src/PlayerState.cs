@@ -14,12 +14,12 @@ public abstract class PlayerState : ScriptableObject
 	}
 	
 	// Use this for initialization
-	virtual public void Init( Rigidbody characterController, Transform playerTransform, PlayerController playerController )
+	virtual public void Init( Rigidbody rigidBody, Transform playerTransform, PlayerController playerController )
 	{
 		Debug.Log( "PlayerState Start" );
 
 		m_PlayerTransform = playerTransform;
-		m_RigidBody = characterController;
+		m_RigidBody = rigidBody;
 		m_PlayerController = playerController;
 	}
 	

@@ -4,9 +4,9 @@ public class PlayerStateManager : ScriptableObject
 {
 	private PlayerState m_State;		// Current state of the player
 
-	public void Init( Rigidbody characterController, Transform playerTransform, PlayerController playerController )
+	public void Init( Rigidbody rigidBody, Transform playerTransform, PlayerController playerController )
 	{
-		m_State.Init( characterController, playerTransform, playerController );
+		m_State.Init( rigidBody, playerTransform, playerController );
 	}
 	
 	public void Update()

@@ -7,11 +7,11 @@ public class WalkingState : PlayerState
         Debug.Log("WalkingState Print");
     }
 
-    public override void Init(Rigidbody characterController, Transform playerTransform, PlayerController playerController)
+    public override void Init(Rigidbody rigidBody, Transform playerTransform, PlayerController playerController)
     {
         Debug.Log("WalkingState Start");
         m_PlayerTransform = playerTransform;
-        m_RigidBody = characterController;
+        m_RigidBody = rigidBody;
         m_PlayerController = playerController;
     }
 
