@@ -5,10 +5,10 @@ using UnityEngine;
 /// </summary>
 public class CameraScript : MonoBehaviour
 {
-	private Camera m_CameraTransform;
+	private Camera m_Camera;
 	private Transform m_CameraDummyTransform;
 	private PlayerController m_PlayerController;
-	private bool m_PositiveOffsetYQuaternion;
+	private bool m_OffsetYRising;
 	private float m_OffsetY = 0.0f;
 	
 	void Start()
@@ -16,7 +16,7 @@ public class CameraScript : MonoBehaviour
 		// Only the owning peer drives the shared main camera; remote copies disable themselves.
 		if (networkView.isMine)
 		{
-			m_CameraTransform = Camera.main;
+			m_Camera = Camera.main;
 			m_CameraDummyTransform = transform.FindChild("CameraDummy").transform;
 			m_PlayerController = GetComponent<PlayerController>();
 		}
@@ -30,32 +30,32 @@ public class CameraScript : MonoBehaviour
 	{
 		float vert = Input.GetAxis("Vertical");
 		float hor = Input.GetAxis("Horizontal");
-		float actualSpeed = 0.035f;
+		float offsetLimit = 0.035f;
 		float cameraSpeed = Time.deltaTime * 0.16f;
 		
 		// Moving on the ground gives a wider, faster bob; otherwise it shrinks to a slow drift.
 		if ((vert > 0.01f || vert < -0.01f || hor > 0.01f || hor < -0.01f) && m_PlayerController.isGrounded())
 		{
-			actualSpeed = 0.03f;
+			offsetLimit = 0.03f;
 			cameraSpeed = Time.deltaTime * 0.10f;
 		}
 		else
 		{
-			actualSpeed = 0.01f;
+			offsetLimit = 0.01f;
 			cameraSpeed = Time.deltaTime * 0.01f;
 		}
 		// Flips direction once the offset passes the current limit, so the offset swings between
-		// about -actualSpeed and +actualSpeed.
-		if (m_OffsetY > actualSpeed)
+		// about -offsetLimit and +offsetLimit.
+		if (m_OffsetY > offsetLimit)
 		{
-			m_PositiveOffsetYQuaternion = false;
+			m_OffsetYRising = false;
 		}
-		if (m_OffsetY < -actualSpeed)
+		if (m_OffsetY < -offsetLimit)
 		{
-			m_PositiveOffsetYQuaternion = true;
+			m_OffsetYRising = true;
 		}
 		
-		if (m_PositiveOffsetYQuaternion)
+		if (m_OffsetYRising)
 		{
 			m_OffsetY += cameraSpeed;
 		}
@@ -64,7 +64,7 @@ public class CameraScript : MonoBehaviour
 			m_OffsetY -= cameraSpeed;
 		}
 
-		m_CameraTransform.transform.position = m_CameraDummyTransform.position + new Vector3(0.0f, m_OffsetY, 0.0f);
-		m_CameraTransform.transform.rotation = m_CameraDummyTransform.rotation;
+		m_Camera.transform.position = m_CameraDummyTransform.position + new Vector3(0.0f, m_OffsetY, 0.0f);
+		m_Camera.transform.rotation = m_CameraDummyTransform.rotation;
 	}
 }
