@@ -176,27 +176,27 @@ public class RayCasterWeapon : MonoBehaviour
 	[RPC]
 	void shootPlayer( string attackedPlayerName, NetworkPlayer attackingPlayerID, string attackingPlayerName )
 	{	
-		GameObject tempObj = GameObject.Find( attackedPlayerName );
+		GameObject attackedPlayer = GameObject.Find( attackedPlayerName );
 		
-		if ( tempObj )
+		if ( attackedPlayer )
 		{
-			PlayerHealthScript tempPlayerHealthScript = tempObj.GetComponent<PlayerHealthScript>();
-			tempPlayerHealthScript.m_Health -= m_Power;
-			tempPlayerHealthScript.m_AttackerID = attackingPlayerID;
-			tempPlayerHealthScript.m_AttackerName = attackingPlayerName;
+			PlayerHealthScript playerHealthScript = attackedPlayer.GetComponent<PlayerHealthScript>();
+			playerHealthScript.m_Health -= m_Power;
+			playerHealthScript.m_AttackerID = attackingPlayerID;
+			playerHealthScript.m_AttackerName = attackingPlayerName;
 		}
 	}
 
 	[RPC]
 	void movePlatform( string attackedPlatformName, Vector3 hitNormal )
 	{	
-		GameObject tempObj = GameObject.Find( attackedPlatformName );
+		GameObject attackedPlatform = GameObject.Find( attackedPlatformName );
 		
-		PlatformMovement tempPlayerHealthScript = tempObj.GetComponent<PlatformMovement>();
+		PlatformMovement platformMovement = attackedPlatform.GetComponent<PlatformMovement>();
 	
-		if ( tempPlayerHealthScript )
+		if ( platformMovement )
 		{
-			tempPlayerHealthScript.doMove( hitNormal );
+			platformMovement.doMove( hitNormal );
 		}
 	}
 
