@@ -5,13 +5,12 @@ public class UniquePlatformNameScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 
-        GameObject[] tempPlatform;
-        tempPlatform = GameObject.FindGameObjectsWithTag("Platform");
+        GameObject[] platforms = GameObject.FindGameObjectsWithTag("Platform");
 
         uint index = 0;
         // Suffixes start at [0] and follow the order FindGameObjectsWithTag returns the tagged
         // platforms.
-        foreach (GameObject platform in tempPlatform)
+        foreach (GameObject platform in platforms)
         {
             platform.name = platform.name + "[" + index.ToString() + "]";
             index++;

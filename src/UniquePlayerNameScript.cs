@@ -11,19 +11,17 @@ public class UniquePlayerNameScript : MonoBehaviour
         // this script off and get their name through UpdatePlayerName.
         if(networkView.isMine)
         {
-            GameObject tempObject;
-            tempObject = GameObject.FindGameObjectWithTag("NetworkManager");
-            NetworkScript networkManager = tempObject.GetComponent<NetworkScript>();
+            NetworkScript networkManager = GameObject.FindGameObjectWithTag("NetworkManager").GetComponent<NetworkScript>();
 
             m_PlayerName = networkManager.m_PlayerName;
             
-            foreach (GameObject tempObject2 in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
+            foreach (GameObject sceneObject in UnityEngine.Object.FindObjectsOfType(typeof(GameObject)))
             {
-                if (m_PlayerName == tempObject2.name)
+                if (m_PlayerName == sceneObject.name)
                 {
                     // With int arguments Range excludes the maximum, so with 4 max players the
                     // suffix is 0 to 199.
-                    float random = UnityEngine.Random.Range(0, (int)networkManager.m_MaxPlayerCount * 50);
+                    float random = UnityEngine.Random.Range(0, networkManager.m_MaxPlayerCount * 50);
                     m_PlayerName = m_PlayerName + "[" + random.ToString() + "]";
                 }
             }
@@ -35,10 +33,7 @@ public class UniquePlayerNameScript : MonoBehaviour
             // OthersBuffered stores the call, so players who join later also receive the name.
             networkView.RPC("UpdatePlayerName", RPCMode.OthersBuffered, m_PlayerName);
 
-            GameObject tempObject3;
-            tempObject3 = GameObject.FindGameObjectWithTag("GameManager");
-            PlayerStatus playerStatus;
-            playerStatus = tempObject3.GetComponent<PlayerStatus>();            
+            PlayerStatus playerStatus = GameObject.FindGameObjectWithTag("GameManager").GetComponent<PlayerStatus>();
             playerStatus.updatePlayerName(m_PlayerName);
 
         }
