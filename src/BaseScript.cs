@@ -63,23 +63,23 @@ public class BaseScript : MonoBehaviour
 			m_TimeOnBase += Time.deltaTime * redTeamInBase;
 			m_TimeOnBase -= Time.deltaTime * greenTeamInBase;
 			
-			bool couldChangeScore = false;
+			bool scoreChanged = false;
 			// The timer is signed, so red scores past +40 and green past -40; both cannot fire in
 			// one frame.
 			if (m_TimeOnBase > m_TimeToStay)
 			{
 				Debug.Log("RedTeam++");
 				m_PlayerStatus.m_RedTeamScore++;
-				couldChangeScore = true;
+				scoreChanged = true;
 			}
 			if (m_TimeOnBase < -m_TimeToStay)
 			{
 				Debug.Log("GreenTeam++");
 				m_PlayerStatus.m_GreenTeamScore++;
-				couldChangeScore = true;
+				scoreChanged = true;
 			}
 			
-			if (couldChangeScore)
+			if (scoreChanged)
 			{
 				// Resetting to zero starts the next point from neutral and keeps the same point
 				// from being awarded again next frame.

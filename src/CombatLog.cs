@@ -12,7 +12,7 @@ public class CombatLog : MonoBehaviour
     public string m_DestroyedName = "";
     public List<string> m_CombatLog = new List<string>();
     private int m_MaxMessageCount = 3;
-    private float m_PastedTime = 0;
+    private float m_PassedTime = 0;
 
     void OnGUI()
     {
@@ -23,16 +23,16 @@ public class CombatLog : MonoBehaviour
             // Every 6 seconds while entries exist, the oldest one is dropped; the time counts once a
             // frame, in its repaint pass.
             if (Event.current.type == EventType.Repaint)
-                m_PastedTime = m_PastedTime + Time.deltaTime;
-            if (m_PastedTime > 6.0f)
+                m_PassedTime = m_PassedTime + Time.deltaTime;
+            if (m_PassedTime > 6.0f)
             {
-                m_PastedTime = 0;
+                m_PassedTime = 0;
                 removeLast = true;
             }
         }
         else
         {
-            m_PastedTime = 0;
+            m_PassedTime = 0;
         }
 
         if( m_UpdateKillMessage == true )

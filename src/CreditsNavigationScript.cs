@@ -6,15 +6,15 @@ using UnityEngine;
 /// </summary>
 public class CreditsNavigationScript : MonoBehaviour
 {
-	GameObject go;
-	float smoothy;
+	GameObject credits;
+	float speed;
 	float currentTime;
 	
 	void Start ()
 	{
-		go = GameObject.Find("Credits");
+		credits = GameObject.Find("Credits");
 		currentTime = 0;
-		smoothy = 3;
+		speed = 3;
 	}
 	
 	void Update()
@@ -26,17 +26,17 @@ public class CreditsNavigationScript : MonoBehaviour
 			Application.LoadLevel("PoiseMenu");
 		}
 		
-		GameObject gi = GameObject.Find("Pics");
+		GameObject pics = GameObject.Find("Pics");
 		
-		Vector3 textMover = go.transform.position + new Vector3(0f, Time.deltaTime * smoothy, 0f);
-		go.transform.position = textMover;
+		Vector3 textMover = credits.transform.position + new Vector3(0f, Time.deltaTime * speed, 0f);
+		credits.transform.position = textMover;
 		
-		gi.transform.Rotate(new Vector3(0f, 0f, 1f), -Time.deltaTime * (smoothy * 4));
+		pics.transform.Rotate(new Vector3(0f, 0f, 1f), -Time.deltaTime * (speed * 4));
 		
-		GameObject[] gos = GameObject.FindGameObjectsWithTag ("Team");
-		for (int i = 0; i < gos.Length; i++)
+		GameObject[] teams = GameObject.FindGameObjectsWithTag ("Team");
+		for (int i = 0; i < teams.Length; i++)
 		{
-			gos[i].transform.Rotate(new Vector3(0f, 1f, 0f), -Time.deltaTime * (smoothy * 4));
+			teams[i].transform.Rotate(new Vector3(0f, 1f, 0f), -Time.deltaTime * (speed * 4));
 		}
 	}
 }

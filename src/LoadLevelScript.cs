@@ -130,10 +130,10 @@ public class LoadLevelScript : MonoBehaviour
 	public void LoadLevel (string level, int levelPrefix)
 	{
 		GameObject gameManager = GameObject.FindGameObjectWithTag("GameManager");
-		PlayerStatus m_PlayerStatus = gameManager.GetComponent<PlayerStatus>();
+		PlayerStatus playerStatus = gameManager.GetComponent<PlayerStatus>();
 	
-		m_PlayerStatus.m_GreenTeamScore = 0;
-		m_PlayerStatus.m_RedTeamScore = 0;
+		playerStatus.m_GreenTeamScore = 0;
+		playerStatus.m_RedTeamScore = 0;
         StartCoroutine(loadLevel(level, levelPrefix));
 	}
 	
