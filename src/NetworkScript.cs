@@ -150,7 +150,7 @@ public class NetworkScript : MonoBehaviour {
 			// to 0 until valid digits are typed.
 			int.TryParse (GUILayout.TextField (m_ConnectionPort.ToString ()), out m_ConnectionPort);
 			GUILayout.Space(10.0f);
-			if (GUILayout.Button ("Start Server", GUILayout.Height (30))) {
+			if (GUILayout.Button ("Start Server", GUILayout.Height (m_ButtonHeight))) {
 				// The name is saved only on this button, so it is kept even if InitializeServer
 				// fails.
 				Network.InitializeServer (m_MaxPlayerCount, m_ConnectionPort, m_UseNat);
@@ -158,7 +158,7 @@ public class NetworkScript : MonoBehaviour {
 				m_CreateServer = false;
 			}
 			
-			if (GUILayout.Button ("Go Back", GUILayout.Height (30))) {
+			if (GUILayout.Button ("Go Back", GUILayout.Height (m_ButtonHeight))) {
 				m_CreateServer = false;
 			}
 		}

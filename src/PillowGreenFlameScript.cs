@@ -13,7 +13,7 @@ public class PillowGreenFlameScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		m_BaseScript = GameObject.FindGameObjectWithTag("BaseVolume").GetComponent(typeof(BaseScript)) as BaseScript;
+		m_BaseScript = GameObject.FindGameObjectWithTag("BaseVolume").GetComponent<BaseScript>();
 		m_StartLifetime = particleSystem.startLifetime;
 
 		// m_LastGreenValue is still 0 here, so the flame starts with zero lifetime until the first

@@ -12,7 +12,7 @@ public class PillowRedFlameScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () 
 	{
-		m_BaseScript = GameObject.FindGameObjectWithTag("BaseVolume").GetComponent(typeof(BaseScript)) as BaseScript;
+		m_BaseScript = GameObject.FindGameObjectWithTag("BaseVolume").GetComponent<BaseScript>();
 		m_StartLifetime = particleSystem.startLifetime;
 
 		// Starts at zero lifetime until the server's first update, because m_LastRedValue is still

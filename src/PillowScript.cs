@@ -10,7 +10,7 @@ public class PillowScript : MonoBehaviour {
 	
 	void Start()
 	{
-		m_BaseScript = GameObject.FindGameObjectWithTag("BaseVolume").GetComponent(typeof(BaseScript)) as BaseScript;
+		m_BaseScript = GameObject.FindGameObjectWithTag("BaseVolume").GetComponent<BaseScript>();
 
 		m_Renderer = renderer;
 	}

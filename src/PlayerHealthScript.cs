@@ -57,7 +57,7 @@ public class PlayerHealthScript : MonoBehaviour
 				m_PlayerStatus.updatePlayerScore( m_AttackerID, 1 );
 				m_PlayerStatus.updateDeaths( 1 );
 
-				networkView.RPC( "showCombatLogMessage", RPCMode.AllBuffered, m_AttackerName, (m_PlayerStatus.m_PlayerName) );
+				networkView.RPC( "showCombatLogMessage", RPCMode.AllBuffered, m_AttackerName, m_PlayerStatus.m_PlayerName );
 
 				destroyAndRespawn();
 			}
@@ -95,7 +95,7 @@ public class PlayerHealthScript : MonoBehaviour
 		CombatLog combatLog = gameManager.GetComponent<CombatLog>();
 
 		combatLog.m_UpdateKillMessage = true;
-		combatLog.m_AttackerName = attackerName.ToString();
+		combatLog.m_AttackerName = attackerName;
 		combatLog.m_DestroyedName = destroyedName;
 	}
 

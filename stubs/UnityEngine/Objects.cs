@@ -113,7 +113,6 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() where T : Component => m_Components.OfType<T>().FirstOrDefault(c => c);
-		public Component GetComponent(Type type) => m_Components.FirstOrDefault(c => c && type.IsInstanceOfType(c));
 		public Component[] GetComponents() => m_Components.ToArray();
 		public bool CompareTag(string t) => tag == t;
 
@@ -140,7 +139,6 @@ namespace UnityEngine
 		public string tag { get => m_GameObject.tag; set => m_GameObject.tag = value; }
 		public bool CompareTag(string t) => m_GameObject.tag == t;
 		public T GetComponent<T>() where T : Component => m_GameObject.GetComponent<T>();
-		public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
 
 		public NetworkView networkView => GetComponent<NetworkView>();
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
