@@ -67,10 +67,10 @@ public class RayCasterWeapon : MonoBehaviour
 
 		m_Position = m_WeaponDummyTransform.position;
 		
-		Vector3 newDis = m_CameraTransform.position - m_Position;
-		float oldSqrMag = newDis.sqrMagnitude;		// Player to weapon distance
+		Vector3 weaponToCamera = m_CameraTransform.position - m_Position;
+		float sqrWeaponDistance = weaponToCamera.sqrMagnitude;		// Player to weapon distance
 		
-		float dis = Mathf.Sqrt( m_Range * m_Range - oldSqrMag );	// Calculating new distance for ray cast
+		float dis = Mathf.Sqrt( m_Range * m_Range - sqrWeaponDistance );	// Calculating new distance for ray cast
 		
 		Vector3 fwd = m_CameraTransform.TransformDirection( Vector3.forward ) * dis;	// Calculation new direction
 		Vector3 result = m_CameraTransform.position + fwd;	// New position variable
